@@ -11,7 +11,6 @@ using Img = System.Drawing.Image;
 
 using System.Data.SqlClient;
 using System.Data;
-using RalriTo.Tables;
 using RalriTo;
 using RalriTo.Forms2026;
 
