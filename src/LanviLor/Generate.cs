@@ -17,6 +17,7 @@ namespace LanviLor
 	{
 		private const string FontFamily = "DejaVu Sans";
 
+		private readonly XFont _font;
 		private readonly XPdfForm _template;
 		/// <summary>For each template page, its fields' rectangles by name (XGraphics' coordinates).</summary>
 		private readonly List<Dictionary<string, XRect>> _fields = new List<Dictionary<string, XRect>>();
@@ -28,6 +29,7 @@ namespace LanviLor
 		{
 			if (GlobalFontSettings.FontResolver == null)
 				GlobalFontSettings.FontResolver = new DejaVuFontResolver();
+			_font = new XFont(FontFamily, 9);
 
 			MemoryStream bytes = new MemoryStream();
 			template.CopyTo(bytes);
@@ -78,7 +80,7 @@ namespace LanviLor
 				foreach (FieldData datum in data)
 				{
 					if (datum.Value != null && _fields[i].TryGetValue(datum.Name, out XRect rect))
-						gfx.DrawString(datum.Value, new XFont(FontFamily, 9), XBrushes.Black, rect, XStringFormats.CenterLeft);
+						gfx.DrawString(datum.Value, _font, XBrushes.Black, rect, XStringFormats.CenterLeft);
 				}
 
 				if (_isDraft)

@@ -32,14 +32,13 @@ namespace System.Data.SqlClient
 
 	public class SqlParameter
 	{
+		/// <summary>SQLite types a value by itself: a DataTable value makes a table-valued (Structured) parameter.</summary>
 		public SqlParameter(string parameterName, SqlDbType dbType)
 		{
 			ParameterName = parameterName;
-			SqlDbType = dbType;
 		}
 
 		public string ParameterName { get; }
-		public SqlDbType SqlDbType { get; }
 		public object Value { get; set; }
 		/// <summary>The table type of a table-valued (Structured) parameter, as "Schema.Type".</summary>
 		public string TypeName { get; set; }
