@@ -31,11 +31,12 @@ namespace LanviLor
 				GlobalFontSettings.FontResolver = new DejaVuFontResolver();
 			_font = new XFont(FontFamily, 9);
 
-			MemoryStream bytes = new MemoryStream();
-			template.CopyTo(bytes);
-			foreach (PdfPage page in PdfReader.Open(new MemoryStream(bytes.ToArray()), PdfDocumentOpenMode.Import).Pages)
+			MemoryStream copy = new MemoryStream();
+			template.CopyTo(copy);
+			byte[] bytes = copy.ToArray();
+			foreach (PdfPage page in PdfReader.Open(new MemoryStream(bytes), PdfDocumentOpenMode.Import).Pages)
 				_fields.Add(ReadFields(page));
-			_template = XPdfForm.FromStream(new MemoryStream(bytes.ToArray()));
+			_template = XPdfForm.FromStream(new MemoryStream(bytes));
 			_isDraft = isDraft;
 			_physical = physical;
 		}
