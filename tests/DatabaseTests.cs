@@ -1,5 +1,6 @@
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 using RalriTo.Forms2026;
 using WelmeTixInterfaces;
 using Xunit;
@@ -56,6 +57,24 @@ public class DatabaseTests : IDisposable
 
 		Assert.True(_operations.Delete(List(first)).Success);
 		Assert.Equal(new object[] { 2L }, Rows("").AsEnumerable().Select(row => row["Id"]));
+	}
+
+	[Fact]
+	public void InsertAndSelect_WhereTheCultureWritesADecimalComma_KeepTheAmounts()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Assert.True(_operations.Insert(List(PrintTests.Record(1, "Alice"))).Success);
+			_1099_NEC loaded = new _1099_NEC { Id = 1 };
+			Assert.True(_operations.Select(List(loaded)).Success);
+			Assert.Equal(1234.5m, loaded.Nonemployee_compensation_);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]

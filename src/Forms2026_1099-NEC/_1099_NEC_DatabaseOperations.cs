@@ -7,6 +7,7 @@ using System.Linq;
 using WelmeTixInterfaces.Forms2026;
 using System.Collections.Concurrent;
 using System.Data.Common;
+using System.Globalization;
 
 namespace RalriTo.Forms2026
 {
@@ -382,15 +383,15 @@ namespace RalriTo.Forms2026
 				if(columnNameSet.Contains("_2nd_TIN_not_") ) row["_2nd_TIN_not_"] = (object)dataObject._2nd_TIN_not_ ?? DBNull.Value;;
 				if(columnNameSet.Contains("VOID_") ) row["VOID_"] = (object)dataObject.VOID_ ?? DBNull.Value;;
 				if(columnNameSet.Contains("CORRECTED_") ) row["CORRECTED_"] = (object)dataObject.CORRECTED_ ?? DBNull.Value;;
-				if(columnNameSet.Contains("Nonemployee_compensation_") ) row["Nonemployee_compensation_"] = (object)dataObject.Nonemployee_compensation_ ?? DBNull.Value;;
-				if(columnNameSet.Contains("Federal_tax_withheld_") ) row["Federal_tax_withheld_"] = (object)dataObject.Federal_tax_withheld_ ?? DBNull.Value;;
-				if(columnNameSet.Contains("State_tax_withheld_A_") ) row["State_tax_withheld_A_"] = (object)dataObject.State_tax_withheld_A_ ?? DBNull.Value;;
-				if(columnNameSet.Contains("State_tax_withheld_B_") ) row["State_tax_withheld_B_"] = (object)dataObject.State_tax_withheld_B_ ?? DBNull.Value;;
+				if(columnNameSet.Contains("Nonemployee_compensation_") ) row["Nonemployee_compensation_"] = (object)dataObject.Nonemployee_compensation_?.ToString(CultureInfo.InvariantCulture) ?? DBNull.Value;;
+				if(columnNameSet.Contains("Federal_tax_withheld_") ) row["Federal_tax_withheld_"] = (object)dataObject.Federal_tax_withheld_?.ToString(CultureInfo.InvariantCulture) ?? DBNull.Value;;
+				if(columnNameSet.Contains("State_tax_withheld_A_") ) row["State_tax_withheld_A_"] = (object)dataObject.State_tax_withheld_A_?.ToString(CultureInfo.InvariantCulture) ?? DBNull.Value;;
+				if(columnNameSet.Contains("State_tax_withheld_B_") ) row["State_tax_withheld_B_"] = (object)dataObject.State_tax_withheld_B_?.ToString(CultureInfo.InvariantCulture) ?? DBNull.Value;;
 				if(columnNameSet.Contains("StatePayers_state_a1_") ) row["StatePayers_state_a1_"] = (object)dataObject.StatePayers_state_a1_ ?? DBNull.Value;;
 				if(columnNameSet.Contains("StatePayers_state_no_A_") ) row["StatePayers_state_no_A_"] = (object)dataObject.StatePayers_state_no_A_ ?? DBNull.Value;;
 				if(columnNameSet.Contains("StatePayers_state_no_B_") ) row["StatePayers_state_no_B_"] = (object)dataObject.StatePayers_state_no_B_ ?? DBNull.Value;;
-				if(columnNameSet.Contains("State_income_A_") ) row["State_income_A_"] = (object)dataObject.State_income_A_ ?? DBNull.Value;;
-				if(columnNameSet.Contains("State_income_B_") ) row["State_income_B_"] = (object)dataObject.State_income_B_ ?? DBNull.Value;;
+				if(columnNameSet.Contains("State_income_A_") ) row["State_income_A_"] = (object)dataObject.State_income_A_?.ToString(CultureInfo.InvariantCulture) ?? DBNull.Value;;
+				if(columnNameSet.Contains("State_income_B_") ) row["State_income_B_"] = (object)dataObject.State_income_B_?.ToString(CultureInfo.InvariantCulture) ?? DBNull.Value;;
 				if(columnNameSet.Contains("StatePayers_state_b1_") ) row["StatePayers_state_b1_"] = (object)dataObject.StatePayers_state_b1_ ?? DBNull.Value;;
 				if(columnNameSet.Contains("PAYERS_name_1_") ) row["PAYERS_name_1_"] = (object)dataObject.PAYERS_name_1_ ?? DBNull.Value;;
 				if(columnNameSet.Contains("PAYERS_street_address_1_") ) row["PAYERS_street_address_1_"] = (object)dataObject.PAYERS_street_address_1_ ?? DBNull.Value;;
@@ -412,9 +413,9 @@ namespace RalriTo.Forms2026
 				if(columnNameSet.Contains("Payer_sales_5000_more") ) row["Payer_sales_5000_more"] = (object)dataObject.Payer_sales_5000_more ?? DBNull.Value;;
 				if(columnNameSet.Contains("State_filing_b_") ) row["State_filing_b_"] = (object)dataObject.State_filing_b_ ?? DBNull.Value;;
 				if(columnNameSet.Contains("State_filing_a_") ) row["State_filing_a_"] = (object)dataObject.State_filing_a_ ?? DBNull.Value;;
-				if(columnNameSet.Contains("Excess_goldenparachute_payments_") ) row["Excess_goldenparachute_payments_"] = (object)dataObject.Excess_goldenparachute_payments_ ?? DBNull.Value;;
-				if(columnNameSet.Contains("Tip_amount_") ) row["Tip_amount_"] = (object)dataObject.Tip_amount_ ?? DBNull.Value;;
-				if(columnNameSet.Contains("Overtime_amount_") ) row["Overtime_amount_"] = (object)dataObject.Overtime_amount_ ?? DBNull.Value;;
+				if(columnNameSet.Contains("Excess_goldenparachute_payments_") ) row["Excess_goldenparachute_payments_"] = (object)dataObject.Excess_goldenparachute_payments_?.ToString(CultureInfo.InvariantCulture) ?? DBNull.Value;;
+				if(columnNameSet.Contains("Tip_amount_") ) row["Tip_amount_"] = (object)dataObject.Tip_amount_?.ToString(CultureInfo.InvariantCulture) ?? DBNull.Value;;
+				if(columnNameSet.Contains("Overtime_amount_") ) row["Overtime_amount_"] = (object)dataObject.Overtime_amount_?.ToString(CultureInfo.InvariantCulture) ?? DBNull.Value;;
 				if(columnNameSet.Contains("PAYERS_contact_name_") ) row["PAYERS_contact_name_"] = (object)dataObject.PAYERS_contact_name_ ?? DBNull.Value;;
 				if(columnNameSet.Contains("RECIPIENTS_suffix_") ) row["RECIPIENTS_suffix_"] = (object)dataObject.RECIPIENTS_suffix_ ?? DBNull.Value;;
 				if(columnNameSet.Contains("RECIPIENTS_middle_") ) row["RECIPIENTS_middle_"] = (object)dataObject.RECIPIENTS_middle_ ?? DBNull.Value;;
