@@ -105,15 +105,19 @@ public class PrintTests
 	{
 		Type printClass = typeof(Print_5110_1099NEC_2026_CopyA_Output);
 		Dictionary<string, PdfRectangle> fields = TemplateFields(printClass);
-		PrintParameters parameters = new PrintParameters { DefaultData = new List<FieldData>
+		// Copies: every form of the page gets the defaults, each written once.
+		foreach (PrintParameters.FormKindEnum kind in new[] { PrintParameters.FormKindEnum.MultipleRecipients, PrintParameters.FormKindEnum.Copy })
 		{
-			new FieldData { Name = "Payer_email_#1", Value = "first@payer.test" },
-			new FieldData { Name = "Payer_email_#2", Value = "second@payer.test" },
-		} };
-		using PdfDocument pdf = ToPdf(printClass, Records, parameters);
+			PrintParameters parameters = new PrintParameters { FormKind = kind, DefaultData = new List<FieldData>
+			{
+				new FieldData { Name = "Payer_email_#1", Value = "first@payer.test" },
+				new FieldData { Name = "Payer_email_#2", Value = "second@payer.test" },
+			} };
+			using PdfDocument pdf = ToPdf(printClass, Records, parameters);
 
-		Assert.Equal("first@payer.test", TextIn(pdf.GetPage(1), fields["Payer_email_#1"]));
-		Assert.Equal("second@payer.test", TextIn(pdf.GetPage(1), fields["Payer_email_#2"]));
+			Assert.Equal("first@payer.test", TextIn(pdf.GetPage(1), fields["Payer_email_#1"]));
+			Assert.Equal("second@payer.test", TextIn(pdf.GetPage(1), fields["Payer_email_#2"]));
+		}
 	}
 
 	[Fact]

@@ -68,6 +68,10 @@ namespace LanviLor
 
 		public void ApplyDataToPage(List<FieldData> data)
 		{
+			// A field holds one value, the last that the data gives it: a page's data may name a field more than once.
+			Dictionary<string, string> values = new Dictionary<string, string>();
+			foreach (FieldData datum in data)
+				values[datum.Name] = datum.Value;
 			for (int i = 0; i < _fields.Count; i++)
 			{
 				_template.PageIndex = i;
@@ -78,10 +82,10 @@ namespace LanviLor
 				if (!_physical)
 					gfx.DrawImage(_template, 0, 0, _template.PointWidth, _template.PointHeight);
 
-				foreach (FieldData datum in data)
+				foreach (KeyValuePair<string, string> value in values)
 				{
-					if (datum.Value != null && _fields[i].TryGetValue(datum.Name, out XRect rect))
-						gfx.DrawString(datum.Value, _font, XBrushes.Black, rect, XStringFormats.CenterLeft);
+					if (value.Value != null && _fields[i].TryGetValue(value.Key, out XRect rect))
+						gfx.DrawString(value.Value, _font, XBrushes.Black, rect, XStringFormats.CenterLeft);
 				}
 
 				if (_isDraft)
