@@ -36,26 +36,26 @@ namespace LanviLor.Forms2026
 			{
 				throw new Exception("No printable forms found");
 			}
-			List<List<FieldData>> list2 = new List<List<FieldData>>();
-			foreach (I_1099_NEC item2 in list)
+			List<List<FieldData>> data = new List<List<FieldData>>();
+			foreach (I_1099_NEC _1099NECForm in list)
 			{
-				_1099_NEC item = item2 as _1099_NEC;
-				List<FieldData> item3 = item.ToFieldData();
-				list2.Add(item3);
+				_1099_NEC _1099NECFormData = _1099NECForm as _1099_NEC;
+				List<FieldData> fieldDatas = _1099NECFormData.ToFieldData();
+				data.Add(fieldDatas);
 			}
-			List<List<FieldData>> data = FillFormsData(list2, 1, parameters.FormKind == PrintParameters.FormKindEnum.Copy, parameters.DefaultData);
+			List<List<FieldData>> usedData = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Copy, parameters.DefaultData);
 			Assembly executingAssembly = Assembly.GetExecutingAssembly();
-			Stream resourceStream = executingAssembly.GetManifestResourceStream("3ece6802-2cab-40cf-9ac9-8f6eaa2f7d19");
+			Stream resourceStream = executingAssembly.GetManifestResourceStream(RESOURCE_NAME);
 			Generate generate = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Physical);
-			foreach (List<FieldData> item4 in data)
+			foreach (List<FieldData> datum in usedData)
 			{
-				generate.ApplyDataToPage(item4);
+				generate.ApplyDataToPage(datum);
 			}
-			string text = Path.GetTempFileName();
-			generate.Save(text);
-			MemoryStream result = new MemoryStream(File.ReadAllBytes(text));
+			string tempFilePath = Path.GetTempFileName();
+			generate.Save(tempFilePath);
+			MemoryStream result = new MemoryStream(File.ReadAllBytes(tempFilePath));
 			result.Position = 0L;
-			File.Delete(text);
+			File.Delete(tempFilePath);
 			return result;
 		}
 
@@ -66,20 +66,20 @@ namespace LanviLor.Forms2026
 			{
 				throw new Exception("No printable forms found");
 			}
-			List<List<FieldData>> list2 = new List<List<FieldData>>();
-			foreach (I_1099_NEC item2 in list)
+			List<List<FieldData>> data = new List<List<FieldData>>();
+			foreach (I_1099_NEC _1099NECForm in list)
 			{
-				_1099_NEC item = item2 as _1099_NEC;
-				List<FieldData> item3 = item.ToFieldData();
-				list2.Add(item3);
+				_1099_NEC _1099NECFormData = _1099NECForm as _1099_NEC;
+				List<FieldData> fieldDatas = _1099NECFormData.ToFieldData();
+				data.Add(fieldDatas);
 			}
-			List<List<FieldData>> data = FillFormsData(list2, 1, parameters.FormKind == PrintParameters.FormKindEnum.Copy, parameters.DefaultData);
+			List<List<FieldData>> usedData = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Copy, parameters.DefaultData);
 			Assembly executingAssembly = Assembly.GetExecutingAssembly();
-			Stream resourceStream = executingAssembly.GetManifestResourceStream("3ece6802-2cab-40cf-9ac9-8f6eaa2f7d19");
+			Stream resourceStream = executingAssembly.GetManifestResourceStream(RESOURCE_NAME);
 			Generate generate = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Physical);
-			foreach (List<FieldData> item4 in data)
+			foreach (List<FieldData> datum in usedData)
 			{
-				generate.ApplyDataToPage(item4);
+				generate.ApplyDataToPage(datum);
 			}
 			List<string> files = generate.SaveToFiles();
 			Render render = new Render(files, parameters.PrePrintedOffset, parameters.PrePrintedSizeOffset);
@@ -93,7 +93,7 @@ namespace LanviLor.Forms2026
 			{
 				foreach (List<FieldData> datum in data)
 				{
-					List<FieldData> list2 = new List<FieldData>();
+					List<FieldData> formsData = new List<FieldData>();
 					for (int i = 1; i <= numberOfFormsPerPage; i++)
 					{
 						foreach (FieldData item in datum)
@@ -103,47 +103,47 @@ namespace LanviLor.Forms2026
 							{
 								fieldData.Name += i;
 							}
-							list2.Add(fieldData);
+							formsData.Add(fieldData);
 						}
 						if (defaultData.Count > 0)
 						{
-							list2.AddRange(defaultData);
+							formsData.AddRange(defaultData);
 						}
 					}
-					list.Add(list2);
+					list.Add(formsData);
 				}
 			}
 			else
 			{
-				int num = 1;
-				List<FieldData> list3 = new List<FieldData>();
-				foreach (List<FieldData> datum2 in data)
+				int formNo = 1;
+				List<FieldData> formsData = new List<FieldData>();
+				foreach (List<FieldData> datum in data)
 				{
-					foreach (FieldData item2 in datum2)
+					foreach (FieldData item in datum)
 					{
-						FieldData fieldData2 = item2.Clone();
-						if (fieldData2.Name.Contains("#"))
+						FieldData fieldData = item.Clone();
+						if (fieldData.Name.Contains("#"))
 						{
-							fieldData2.Name += num;
+							fieldData.Name += formNo;
 						}
-						list3.Add(fieldData2);
+						formsData.Add(fieldData);
 					}
 					if (defaultData.Count > 0)
 					{
-						List<FieldData> collection = defaultData.Where((FieldData q) => q.Name.EndsWith(num.ToString())).ToList();
-						list3.AddRange(collection);
+						List<FieldData> defFormData = defaultData.Where((FieldData q) => q.Name.EndsWith(formNo.ToString())).ToList();
+						formsData.AddRange(defFormData);
 					}
-					if (num >= numberOfFormsPerPage)
+					if (formNo >= numberOfFormsPerPage)
 					{
-						list.Add(list3);
-						num = 0;
-						list3 = new List<FieldData>();
+						list.Add(formsData);
+						formNo = 0;
+						formsData = new List<FieldData>();
 					}
-					num++;
+					formNo++;
 				}
-				if (list3.Count > 0)
+				if (formsData.Count > 0)
 				{
-					list.Add(list3);
+					list.Add(formsData);
 				}
 			}
 			return list;
