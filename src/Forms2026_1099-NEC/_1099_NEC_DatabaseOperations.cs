@@ -73,7 +73,6 @@ namespace RalriTo.Forms2026
 			}
 			else
 			{
-				var newConnectionString = _connection.ConnectionString;
 				ConcurrentBag<DatabaseOperationResult> results = new ConcurrentBag<DatabaseOperationResult>();
 				var chunks =dataItems.ChunkBy(500);
 				foreach (var chunk in chunks)

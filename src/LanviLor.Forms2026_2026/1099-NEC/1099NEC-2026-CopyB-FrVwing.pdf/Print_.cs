@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Linq;
 using WelmeTixInterfaces;
 
 using Img = System.Drawing.Image;
