@@ -20,7 +20,7 @@ public class PrintTests
 		typeof(Print_1099NEC_2026_CopyB_FrVwing), typeof(Print_5111_1099NEC_2026_Backer),
 	};
 
-	/// <summary>One class of each family: LanviLor's (one form a page) and Forms_2026's (two forms a page).</summary>
+	/// <summary>One class of each family: one form a page (CopyB) and two forms a page (5111 Copy B).</summary>
 	public static TheoryData<Type> OneOfEachFamily => new TheoryData<Type>
 	{
 		typeof(Print_1099NEC_2026_CopyB_FrVwing), typeof(Print_5111_1099NEC_2026_CopyB_Output),
